@@ -1,0 +1,8 @@
+using Net.LorreNo.DataAccess;
+
+namespace Net.LorreNo.BusinessRules
+{
+    public class PointBiz
+    {
+    }
+}

@@ -1,0 +1,81 @@
+using System.Linq;
+using System.Text;
+
+namespace Net.LorreNo.Common
+{
+    public class StringUtils
+    {
+        /// <summary>
+        /// 判断一个字符串的字符是否存在？空字符
+        /// </summary>
+        /// <param name="s"></param>
+        /// <returns></returns>
+        public static bool HaveBlankChar(string s)
+        {
+            char[] astr = s.ToCharArray();
+            foreach (char c in astr)
+            {
+                if (c == ' ')
+                    return true;
+            }
+            return false;
+        }
+
+        public static string SHA1(string Ori_string)
+        {
+            byte[] data = new byte[Ori_string.Length];
+            int index = 0;
+            foreach (char c in Ori_string)
+            {
+                byte b = (byte)c;
+                data[index] = b;
+                index++;
+            }
+
+            System.Security.Cryptography.SHA1 ShaEncoder = new System.Security.Cryptography.SHA1CryptoServiceProvider();
+            byte[] Result = ShaEncoder.ComputeHash(data);
+            StringBuilder sb = new StringBuilder();
+            foreach (byte b in Result)
+            {
+                int ib = (int)b;
+                string hex = ib.ToString("x");
+                if (hex.Length == 1)
+                {
+                    hex = "0" + hex;
+                }
+                sb.Append(hex);
+
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Check One string is Ascii string
+        /// </summary>
+        /// <param name="s"></param>
+        /// <returns></returns>
+        public static bool IsASCIIString(string s)
+        {
+            foreach (char c in s)
+            {
+                if (c > 128)
+                {
+                    return false;
+                }                
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// 是否匹配邮件地址的正则表达式
+        /// </summary>
+        /// <param name="mail"></param>
+        /// <returns></returns>
+        public static bool IsMatchMailRegex(string mail)
+        {
+            System.Text.RegularExpressions.Regex reg 
+                = new System.Text.RegularExpressions.Regex(@"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+            return reg.IsMatch(mail);
+        }
+    }
+}

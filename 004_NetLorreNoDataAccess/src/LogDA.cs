@@ -1,0 +1,24 @@
+using Net.LorreNo.DataBase;
+using System.Data.SqlClient;
+
+namespace Net.LorreNo.DataAccess
+{
+    /// <summary>
+    /// Writes rows to the Log table, stamped with the database server's clock.
+    /// </summary>
+    public class LogDA
+    {
+        public static int AddLog(string type, string body)
+        {
+            string sqlStr = "INSERT INTO Log (LogType,LogBody,LogTime) VALUES (@LogType,@LogBody,GetDate()) ";
+            SqlParameter[] para = new SqlParameter[]
+			{
+				new SqlParameter("@LogType",type),
+				new SqlParameter("@LogBody",body)
+			};
+            int i = DA_Base.ExecuteNonQuery(sqlStr, para);
+            // Number of rows inserted, normally 1.
+            return i;
+        }
+    }
+}
