@@ -95,7 +95,7 @@ namespace Net.LorreNo.BusinessRules
                 BugLogDA.InsertLog(bugNo, "BaseInfo", logBuilder.ToString(), updateUser);
                 return ret;
             }
-            return ErrorType.NoError;
+            return ErrorType.None;
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Net.LorreNo.BusinessRules
                 MailBiz.PriorityChange(bugNo, bean.Priority, newPriority);
                 return ret;
             }
-            return ErrorType.NoError;
+            return ErrorType.None;
         }
 
         /// <summary>
@@ -438,7 +438,7 @@ namespace Net.LorreNo.BusinessRules
             baseInfoElement.AppendChild(nodeElement);
 
             nodeElement = document.CreateElement("FinishTime");
-            nodeElement.InnerText = theBug["FinishTime"] as string;
+            nodeElement.InnerText = theBug["FinishTime"].ToString();
             baseInfoElement.AppendChild(nodeElement);
 
             nodeElement = document.CreateElement("IssueType");
@@ -466,7 +466,7 @@ namespace Net.LorreNo.BusinessRules
             baseInfoElement.AppendChild(nodeElement);
 
             nodeElement = document.CreateElement("StartTime");
-            nodeElement.InnerText = theBug["StartTime"] as string;
+            nodeElement.InnerText = theBug["StartTime"].ToString();
             baseInfoElement.AppendChild(nodeElement);
 
             nodeElement = document.CreateElement("Status");

@@ -18,7 +18,7 @@ namespace Net.LorreNo.BusinessRules
             {
                 return UserBiz.ChangePassword(userName, newPWD);
             }
-            return ErrorType.UserPassError;
+            return ErrorType.PasswordAndUserNotMatch;
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace Net.LorreNo.BusinessRules
             if (UserDA.Exist(userName))
                 return UserBiz.ChangePassword(userName, newPassword);
             else
-                return ErrorType.UserNameError;
+                return ErrorType.UserNotExist;
         }
         /// <summary>
         /// 验证密码是否合法
@@ -54,8 +54,7 @@ namespace Net.LorreNo.BusinessRules
         /// </summary>
         private static ErrorType ChangePassword(string userName, string newPassword)
         {
-            string sha1 = StringUtils.SHA1(newPassword);
-            return UserDA.ChangePassword(userName, sha1);
+            return UserDA.ChangePassword(userName, newPassword);
         }
 
         /// <summary>
@@ -75,7 +74,7 @@ namespace Net.LorreNo.BusinessRules
         public static bool FindPassword(string email)
         {
             string newPassword = CreatPassword();
-            if (UserBiz.ChangePassword(email, newPassword) == ErrorType.Success)
+            if (UserBiz.ChangePassword(email, newPassword) == ErrorType.None)
             {
                 MailBiz.SendPasswordToMail(email, newPassword);
                 return true;

@@ -17,7 +17,7 @@ namespace Net.LorreNo.BusinessRules
         {
             if (!HaveWorkflowPermission(bugNo, workflowId, userName))
             {
-                return ErrorType.NoPermission;
+                return ErrorType.Permission_Forbid;
             }
 
             string nextStatus = WorkflowDA.GetNextStatus(workflowId);

@@ -37,7 +37,7 @@ namespace Net.LorreNo.BusinessRules
             bool result = false;
             if (!string.IsNullOrEmpty(mailTos))
             {
-                result = MessageBiz.Notice(mailTos, subject, body.ToString());
+                result = MessageBiz.Notice(new Collection<string>(Array.ConvertAll(mailTos.Split(','), s => s.Trim())), subject, body.ToString());
             }
 
             //通知Reporter 自己

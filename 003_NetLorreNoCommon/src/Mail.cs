@@ -53,7 +53,7 @@ namespace Net.LorreNo.Common
                 mailMessage.Subject = subject;
                 mailMessage.Body = body;                            
                 
-                SmtpClient smtpClient = new SmtpClient(Config.Instance.Smtp.SmtpServer); ;
+                SmtpClient smtpClient = new SmtpClient(Config.Instance.Smtp.SmtpServer, Config.Instance.Smtp.SmtpPort); ;
 
                 smtpClient.Credentials = new NetworkCredential(Config.Instance.Smtp.SmtpCredential, Config.Instance.Smtp.CredentialPassword);
                 

@@ -262,7 +262,7 @@ namespace Net.LorreNo.DataAccess
         /// </summary>
         public static DataTable GetNewBugs(string userName)
         {
-            string query = @"select * from bugs where status = 'New' and BugNo in (select BugNo from Duty where UserName = @UserName)";
+            string query = @"select * from bugs where status = 'New' and BugNo in (select BugNo from BugDuty where UserName = @UserName)";
 
             SqlParameter[] p = 
             { 
@@ -468,13 +468,13 @@ namespace Net.LorreNo.DataAccess
                                   new SqlParameter("@status",newStatus),
                                   new SqlParameter ("@Resolution",newResolution)
                                 };
-            // Right is returned only when at least one row changed, so a bugNo that does not exist
-            // yields Wrong. StatusTime is stamped with the server clock.
+            // None is returned only when at least one row changed, so a bugNo that does not exist
+            // yields DB_Update0Record. StatusTime is stamped with the server clock.
             if (DA_Base.ExecuteNonQuery(strUpdate, sps) > 0)
             {
-                return ErrorType.Right;
+                return ErrorType.None;
             }
-            return ErrorType.Wrong;
+            return ErrorType.DB_Update0Record;
         }
 
 
@@ -502,9 +502,9 @@ namespace Net.LorreNo.DataAccess
             int ret = DA_Base.ExecuteNonQuery(strUpdate, sps);
             if (ret > 0)
             {
-                return ErrorType.Right;
+                return ErrorType.None;
             }
-            return ErrorType.Wrong;
+            return ErrorType.DB_Update0Record;
         }
 
 
@@ -522,9 +522,9 @@ namespace Net.LorreNo.DataAccess
             // UpdateBugStatusSolution.
             if (DA_Base.ExecuteNonQuery(strUpdate, sps) > 0)
             {
-                return ErrorType.Right;
+                return ErrorType.None;
             }
-            return ErrorType.Wrong;
+            return ErrorType.DB_Update0Record;
         }
 
         /// <summary>
@@ -540,9 +540,9 @@ namespace Net.LorreNo.DataAccess
             int ret = DA_Base.ExecuteNonQuery(strUpdate, sps);
             if (ret > 0)
             {
-                return ErrorType.Right;
+                return ErrorType.None;
             }
-            return ErrorType.Wrong;
+            return ErrorType.DB_Update0Record;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Net.LorreNo.DataAccess
 
         public static DataSet GetTasksByPro(string proNo)
         {
-            string sqlStr = "select * from Tasks where proNo =@proNo";
+            string sqlStr = "select * from Tasks where proID =@proNo";
             SqlParameter[] para = new SqlParameter[]
             {
                 new SqlParameter("@ProNo",proNo)

@@ -205,9 +205,9 @@ namespace Net.LorreNo.DataAccess
             int effected = DA_Base.ExecuteNonQuery(sql,prams);
 
             if(effected>0)
-            return ErrorType.ChangePassSuccess;
+            return ErrorType.None;
             else
-            return ErrorType.Initial;
+            return ErrorType.DB_Update0Record;
         }
 
         /// <summary>
