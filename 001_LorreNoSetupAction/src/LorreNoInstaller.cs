@@ -54,8 +54,8 @@ namespace LorreNoSetupAction
 			base.Install(stateSaver);
 			dir = Context.Parameters["targetdir"];
 			// targetdir must end with a backslash, because "bin\\ConfigData.exe" is appended
-			// directly. The argument is the install folder with a leading quote added.
-			System.Diagnostics.ProcessStartInfo startinfo = new System.Diagnostics.ProcessStartInfo(dir + "bin\\ConfigData.exe", "\""+dir);
+			// directly. The argument is the install folder in quotes (Mono refuses an unfinished quote).
+			System.Diagnostics.ProcessStartInfo startinfo = new System.Diagnostics.ProcessStartInfo(dir + "bin\\ConfigData.exe", "\""+dir+"\"");
 			startinfo.UseShellExecute = false;
 			startinfo.CreateNoWindow = false;
 			startinfo.RedirectStandardOutput = true;
