@@ -40,6 +40,7 @@ class Session
     {
         using (client)
         {
+            client.NoDelay = true;
             NetworkStream stream = client.GetStream();
             try
             {
@@ -108,9 +109,10 @@ class Session
             int chunk = Math.Min(PacketSize - 8, payload.Length - offset);
             bool last = offset + chunk == payload.Length;
             int length = chunk + 8;
-            byte[] header = { 0x04, (byte)(last ? 1 : 0), (byte)(length >> 8), (byte)length, 0, 0, packetId++, 0 };
-            s.Write(header);
-            s.Write(payload, offset, chunk);
+            byte[] packet = new byte[length];
+            new byte[] { 0x04, (byte)(last ? 1 : 0), (byte)(length >> 8), (byte)length, 0, 0, packetId++, 0 }.CopyTo(packet, 0);
+            Array.Copy(payload, offset, packet, 8, chunk);
+            s.Write(packet);
             offset += chunk;
         } while (offset < payload.Length);
         s.Flush();
