@@ -541,8 +541,8 @@ static class Translator
         }
         sql = builder.ToString();
         // DELETE without FROM and INSERT without INTO.
-        sql = Regex.Replace(sql, @"^\s*delete\s+(?!from\b)", "delete from ", RegexOptions.IgnoreCase);
-        sql = Regex.Replace(sql, @"^\s*insert\s+(?!into\b)", "insert into ", RegexOptions.IgnoreCase);
+        sql = Regex.Replace(sql, @"^\s*delete(?!\s+from\b)\s+", "delete from ", RegexOptions.IgnoreCase);
+        sql = Regex.Replace(sql, @"^\s*insert(?!\s+into\b)\s+", "insert into ", RegexOptions.IgnoreCase);
         // SELECT TOP n becomes LIMIT n at the end.
         Match top = Regex.Match(sql, @"^\s*select\s+(distinct\s+)?top\s+(\d+)\s+", RegexOptions.IgnoreCase);
         if (top.Success)
