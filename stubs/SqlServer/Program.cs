@@ -57,7 +57,6 @@ class Session
                         case 0x10: Login(w, message); break;
                         case 0x01: Batch(w, message); break;
                         case 0x03: Rpc(w, message); break;
-                        case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
                         default: w.Error("Unsupported TDS message type " + type); w.Done(0xFD, 0x02, 0, 0); break;
                     }
                     Send(stream, w.ToArray());
@@ -208,7 +207,7 @@ class Session
                 catch (SqliteException e)
                 {
                     w.Error(e.Message);
-                    w.Done(doneToken, 0x02, 0, 0);
+                    w.Done(doneToken, 0x01 | 0x02, 0, 0);
                     return false;
                 }
             }
@@ -241,22 +240,12 @@ static class ParameterReader
             case 0x68: // BITN
                 r.ReadByte();
                 return r.ReadByte() == 0 ? null : (object)(long)r.ReadByte();
-            case 0x6D: // FLTN
-                r.ReadByte();
-                switch (r.ReadByte())
-                {
-                    case 0: return null;
-                    case 4: return (double)r.ReadSingle();
-                    default: return r.ReadDouble();
-                }
             case 0x6F: // DATETIMN
             {
                 r.ReadByte();
                 int length = r.ReadByte();
                 if (length == 0)
                     return null;
-                if (length == 4)
-                    return SqlDate.Format(new DateTime(1900, 1, 1).AddDays(r.ReadUInt16()).AddMinutes(r.ReadUInt16()));
                 return SqlDate.Format(SqlDate.FromTds(r.ReadInt32(), r.ReadUInt32()));
             }
             case 0x6A: // DECIMALN
@@ -275,19 +264,13 @@ static class ParameterReader
                 return positive ? d : -d;
             }
             case 0xE7: // NVARCHAR
-            case 0xEF: // NCHAR
-            case 0xA7: // VARCHAR
-            case 0xAF: // CHAR
             {
                 int max = r.ReadUInt16();
                 r.ReadBytes(5);
                 byte[] bytes = max == 0xFFFF ? ReadPlp(r) : ReadShortBytes(r);
-                if (bytes == null)
-                    return null;
-                return type == 0xE7 || type == 0xEF ? Encoding.Unicode.GetString(bytes) : Encoding.Latin1.GetString(bytes);
+                return bytes == null ? null : Encoding.Unicode.GetString(bytes);
             }
             case 0xA5: // BIGVARBINARY
-            case 0xAD: // BIGBINARY
             {
                 int max = r.ReadUInt16();
                 return max == 0xFFFF ? ReadPlp(r) : ReadShortBytes(r);
@@ -408,10 +391,10 @@ class Database
                 columns.Add(column + " INTEGER PRIMARY KEY AUTOINCREMENT");
                 continue;
             }
-            string storage = Regex.IsMatch(type, @"^(int|bigint|smallint|tinyint|bit)$") ? "INTEGER"
-                : Regex.IsMatch(type, @"^(decimal|numeric|float|real|money)") ? "REAL"
-                : Regex.IsMatch(type, @"^(varbinary|binary|image)") ? "BLOB"
-                : Regex.IsMatch(type, @"char|text") ? "TEXT COLLATE NOCASE"
+            string storage = Regex.IsMatch(type, @"^(int|bigint|tinyint|bit)$") ? "INTEGER"
+                : type.StartsWith("decimal") ? "REAL"
+                : type.StartsWith("varbinary") ? "BLOB"
+                : type.StartsWith("nvarchar") ? "TEXT COLLATE NOCASE"
                 : "TEXT";
             columns.Add(column + " " + storage + rest);
         }
@@ -462,7 +445,7 @@ class Database
             else if (name.StartsWith("sum(", StringComparison.OrdinalIgnoreCase))
                 type = "bigint";
             else
-                type = sample is string ? "nvarchar" : sample is double ? "float" : sample is byte[] ? "varbinary" : "int";
+                type = sample is string ? "nvarchar" : "int";
             result.Columns.Add((name.Contains('(') ? "" : name, type));
         }
         return result;
@@ -619,14 +602,12 @@ class TokenWriter
             {
                 case "bigint": Byte(0x26); Byte(8); break;
                 case "int": Byte(0x26); Byte(4); break;
-                case "smallint": Byte(0x26); Byte(2); break;
                 case "tinyint": Byte(0x26); Byte(1); break;
                 case "bit": Byte(0x68); Byte(1); break;
                 case "datetime": Byte(0x6F); Byte(8); break;
-                case "float": case "real": Byte(0x6D); Byte(8); break;
-                case "decimal": case "numeric": case "money":
+                case "decimal": case "numeric":
                     Byte(0x6A); Byte(17); Byte(38); Byte((byte)Scale(type)); break;
-                case "varbinary": case "binary": case "image":
+                case "varbinary":
                     Byte(0xA5); UInt16(0xFFFF); break;
                 default:
                     Byte(0xE7); UInt16(0xFFFF); Bytes(Collation); break;
@@ -652,9 +633,9 @@ class TokenWriter
         bool isNull = value == null || value is DBNull;
         switch (kind)
         {
-            case "bigint": case "int": case "smallint": case "tinyint": case "bit":
+            case "bigint": case "int": case "tinyint": case "bit":
             {
-                int size = kind == "bigint" ? 8 : kind == "int" ? 4 : kind == "smallint" ? 2 : 1;
+                int size = kind == "bigint" ? 8 : kind == "int" ? 4 : 1;
                 Byte((byte)(isNull ? 0 : size));
                 if (!isNull)
                     Bytes(BitConverter.GetBytes(Convert.ToInt64(value, CultureInfo.InvariantCulture)).Take(size).ToArray());
@@ -669,12 +650,7 @@ class TokenWriter
                     Bytes(BitConverter.GetBytes(ticks));
                 }
                 break;
-            case "float": case "real":
-                Byte((byte)(isNull ? 0 : 8));
-                if (!isNull)
-                    Bytes(BitConverter.GetBytes(Convert.ToDouble(value, CultureInfo.InvariantCulture)));
-                break;
-            case "decimal": case "numeric": case "money":
+            case "decimal": case "numeric":
                 Byte((byte)(isNull ? 0 : 17));
                 if (!isNull)
                 {
@@ -684,7 +660,7 @@ class TokenWriter
                     Bytes(magnitude.Concat(new byte[16]).Take(16).ToArray());
                 }
                 break;
-            case "varbinary": case "binary": case "image":
+            case "varbinary":
                 Plp(isNull ? null : (byte[])value);
                 break;
             default:
