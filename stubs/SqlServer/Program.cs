@@ -172,8 +172,11 @@ class Session
         while (r.BaseStream.Position < r.BaseStream.Length)
         {
             string name = new string(r.ReadChars(r.ReadByte()));
-            r.ReadByte();
-            values.Add(new KeyValuePair<string, object>(name, ParameterReader.ReadValue(r)));
+            byte status = r.ReadByte();
+            object value = ParameterReader.ReadValue(r);
+            // A parameter sent as "default" (SqlClient does so for a null Value) is not supplied.
+            if ((status & 0x02) == 0)
+                values.Add(new KeyValuePair<string, object>(name, value));
         }
         if (!executeSql || values.Count == 0)
         {
@@ -411,6 +414,9 @@ class Database
         foreach (SqliteParameter p in command.Parameters.Cast<SqliteParameter>().ToList())
             if (!Regex.IsMatch(sql, Regex.Escape(p.ParameterName) + @"\b"))
                 command.Parameters.Remove(p);
+        foreach (Match p in Regex.Matches(sql, @"@\w+"))
+            if (!parameters.ContainsKey(p.Value))
+                throw new SqliteException(string.Format("The parameterized query expects the parameter '{0}', which was not supplied.", p.Value), 1);
         var result = new Result { Command = CommandOf(tsql) };
         using var reader = command.ExecuteReader();
         if (reader.FieldCount == 0)
