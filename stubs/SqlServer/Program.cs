@@ -313,7 +313,7 @@ static class SqlDate
     public static string Format(DateTime t) => t.ToString(Pattern, CultureInfo.InvariantCulture);
 
     public static DateTime Parse(string s) =>
-        DateTime.ParseExact(s, new[] { Pattern, "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" }, CultureInfo.InvariantCulture, DateTimeStyles.None);
+        DateTime.ParseExact(s, Pattern, CultureInfo.InvariantCulture);
 
     /// <summary>Rounds to SQL Server's precision of 1/300 s.</summary>
     public static DateTime Round(DateTime t)
@@ -382,11 +382,6 @@ class Database
         foreach (string item in Translator.SplitTopLevel(body, ','))
         {
             Match c = Regex.Match(item.Trim(), @"^(\w+)\s+(\w+(?:\s*\([^)]*\))?)(.*)$", RegexOptions.Singleline);
-            if (!c.Success || Regex.IsMatch(item, @"^\s*(primary|constraint|unique)\b", RegexOptions.IgnoreCase))
-            {
-                columns.Add(item);
-                continue;
-            }
             string column = c.Groups[1].Value, type = c.Groups[2].Value.ToLowerInvariant(), rest = c.Groups[3].Value;
             columnTypes[name + "." + column] = type;
             if (Regex.IsMatch(rest, @"\bidentity\b", RegexOptions.IgnoreCase))
