@@ -205,7 +205,7 @@ class Session
                     Result result = database.Run(statement, parameters);
                     if (result.Columns != null)
                         w.ResultSet(result);
-                    w.Done(doneToken, 0x01 | 0x10, result.Command, result.RowCount);
+                    w.Done(doneToken, 0x01 | 0x10, 0, result.RowCount);
                 }
                 catch (SqliteException e)
                 {
@@ -336,7 +336,6 @@ class Result
     public List<(string Name, string Type)> Columns;
     public List<object[]> Rows = new List<object[]>();
     public long RowCount;
-    public ushort Command;
 }
 
 /// <summary>The SQLite database behind the stand-in, with the SQL Server type of every column.</summary>
@@ -412,7 +411,7 @@ class Database
         foreach (Match p in Regex.Matches(sql, @"@\w+"))
             if (!parameters.ContainsKey(p.Value))
                 throw new SqliteException(string.Format("The parameterized query expects the parameter '{0}', which was not supplied.", p.Value), 1);
-        var result = new Result { Command = CommandOf(tsql) };
+        var result = new Result();
         using var reader = command.ExecuteReader();
         if (reader.FieldCount == 0)
         {
@@ -450,18 +449,6 @@ class Database
             result.Columns.Add((name.Contains('(') ? "" : name, type));
         }
         return result;
-    }
-
-    static ushort CommandOf(string sql)
-    {
-        switch (Regex.Match(sql, @"^\s*(\w+)").Groups[1].Value.ToLowerInvariant())
-        {
-            case "select": return 0xC1;
-            case "insert": return 0xC3;
-            case "delete": return 0xC4;
-            case "update": return 0xC5;
-            default: return 0;
-        }
     }
 }
 
