@@ -64,6 +64,7 @@ namespace Net.LorreNo.Tests
             long b1 = Db.NewBug(proNo, admin, "alpha crash"), b2 = Db.NewBug(proNo, admin, "beta hang"),
                 b3 = Db.NewBug(proNo, processer, "gamma crash");
             BugDutyDA.AddDuty(b1, processer, 1, "Processer", 0);
+            BugDutyDA.AddDuty(b1, processer, 1, "Tester", 0);
             BugDutyDA.AddDuty(b2, processer, 1, "Processer", 0);
             BugDA.UpdateBugStatus(b2, "NEW");
             BugDA.UpdateBugStatus(b3, "CLOSED");
@@ -77,8 +78,8 @@ namespace Net.LorreNo.Tests
             Assert.Equal(new[] { b1, b2 }, Db.BugNos(BugDA.GetTop2000BugsByUser(processer)));
             Assert.Equal(new[] { b1, b2 }, Db.BugNos(BugDA.GetNoClosedBugs(processer)));
             Assert.Equal(new[] { b2 }, Db.BugNos(BugDA.GetNewBugs(processer)));
-            Assert.Equal(new[] { b2 }, Db.BugNos(BugDA.GetCurrentBugs(processer)));
-            Assert.Equal(1, BugDA.GetCurrentBugAmount(processer));
+            Assert.Equal(new[] { b1, b2 }, Db.BugNos(BugDA.GetCurrentBugs(processer)));
+            Assert.Equal(BugDA.GetCurrentBugs(processer).Rows.Count, BugDA.GetCurrentBugAmount(processer));
             Assert.Equal(new[] { b3 }, Db.BugNos(BugDA.GetBugsBySubmit(processer)));
             Assert.Equal(new[] { b1, b3 }, Db.BugNos(BugDA.GetBugsBySearch(proNo, "CRASH", "", "", "")));
             Assert.Equal(new[] { b1 }, Db.BugNos(BugDA.GetBugsBySearch(proNo, "crash", "unconfirmed", null, processer)));

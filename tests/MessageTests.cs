@@ -48,14 +48,14 @@ namespace Net.LorreNo.Tests
         public void GetNextMessage_WalksUnreadMessagesBothWays()
         {
             string user = Db.NewUser();
-            long[] ids = new long[3];
-            for (int i = 0; i < 3; i++)
+            long[] ids = new long[4];
+            for (int i = 0; i < 4; i++)
             {
                 MessageBiz.Send(user, user, "m" + i, "");
                 ids[i] = (long)MessageDA.GetUnreadMessages(user).Select("Title='m" + i + "'")[0]["MessageID"];
             }
-            Assert.Equal(ids[0], MessageDA.GetNextMessage(ids[1], user, true));
-            Assert.Equal(ids[2], MessageDA.GetNextMessage(ids[1], user, false));
+            Assert.Equal(ids[2], MessageDA.GetNextMessage(ids[3], user, true));
+            Assert.Equal(ids[1], MessageDA.GetNextMessage(ids[0], user, false));
             Assert.Equal(-1, MessageDA.GetNextMessage(ids[0], user, true));
             MessageDA.SetReadFlag(ids[0], user);
             Assert.Equal(-1, MessageDA.GetNextMessage(ids[1], user, true));

@@ -160,7 +160,7 @@ namespace Net.LorreNo.DataAccess
         public static int GetCurrentBugAmount(string userName)
         {
 
-            string query = @"select distinct count(b.BugNo) from bugs b,BugDuty d,workflow w where status != 'closed' and b.bugNo =d.bugNo and d.userName =@UserName and w.GroupName=d.GroupName and w.CurrentStatus=b.status";
+            string query = @"select count(distinct b.BugNo) from bugs b,BugDuty d,workflow w where status != 'closed' and b.bugNo =d.bugNo and d.userName =@UserName and w.GroupName=d.GroupName and w.CurrentStatus=b.status";
 
             SqlParameter[] p = 
             { 

@@ -194,9 +194,9 @@ namespace Net.LorreNo.DataAccess
             else
                 sql += " and MessageID>@ID";
             if (forward)
-                sql += " order by MessageID";
-            else
                 sql += " order by MessageID desc";
+            else
+                sql += " order by MessageID";
 
             SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("@ID", old), new SqlParameter("@UserName", userName) };
 
