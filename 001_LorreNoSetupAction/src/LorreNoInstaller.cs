@@ -59,9 +59,13 @@ namespace LorreNoSetupAction
 			startinfo.UseShellExecute = false;
 			startinfo.CreateNoWindow = false;
 			startinfo.RedirectStandardOutput = true;
-			System.Diagnostics.Process p=System.Diagnostics.Process.Start(startinfo);
-			// Installation blocks until the configuration tool exits.
-			p.WaitForExit();
+			using (System.Diagnostics.Process p=System.Diagnostics.Process.Start(startinfo))
+			{
+				// Installation blocks until the configuration tool exits; its output is read to the
+				// end first, so a full pipe cannot stop the tool.
+				p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+			}
 		}
 
 		public override void Uninstall (IDictionary savedState) 
