@@ -55,6 +55,8 @@ namespace Net.LorreNo.Tests
             Assert.Equal(2525, loaded.Smtp.SmtpPort);
             Assert.Equal(config.DatabaseConnectionString, loaded.DatabaseConnectionString);
             Assert.Equal("/srv/templates\\", loaded.DirectoryOfTemplate);
+            new Config().SaveConfig(path);
+            Assert.Null(Config.LoadInstanceFromXml(path).DirectoryOfTemplate);
 
             Assert.True(Utilities.CheckDatabaseConnection(Config.Instance.DatabaseConnectionString));
             TcpListener closed = new TcpListener(IPAddress.Loopback, 0);

@@ -87,7 +87,7 @@ namespace Net.LorreNo.Common
             get 
             {
                 //检查如果路径的最后一个不是\则加上
-                if(directoryOfTemplate[directoryOfTemplate.Length-1]!='\\')
+                if(!string.IsNullOrEmpty(directoryOfTemplate) && directoryOfTemplate[directoryOfTemplate.Length-1]!='\\')
                     directoryOfTemplate+='\\';
                 return directoryOfTemplate; 
             }
@@ -163,10 +163,16 @@ namespace Net.LorreNo.Common
         {
             XmlSerializer serializer = new XmlSerializer(typeof(Config));
             System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(filePath);
-            reader.XmlResolver = null;
-            Config c = (Config)serializer.Deserialize(reader);
-            reader.Close();
-            return c;
+            try
+            {
+                reader.XmlResolver = null;
+                Config c = (Config)serializer.Deserialize(reader);
+                return c;
+            }
+            finally
+            {
+                reader.Close();
+            }
         }
 
         /// <summary>
@@ -177,9 +183,15 @@ namespace Net.LorreNo.Common
         {
             XmlSerializer serializer = new XmlSerializer(typeof(Config));
             FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Write);
-            fs.SetLength(0); //这样，如果Coding文件比原来的短，也能保证文件正确写入
-            serializer.Serialize(fs, this);
-            fs.Close();
+            try
+            {
+                fs.SetLength(0); //这样，如果Coding文件比原来的短，也能保证文件正确写入
+                serializer.Serialize(fs, this);
+            }
+            finally
+            {
+                fs.Close();
+            }
         }
 
         public static Config Instance

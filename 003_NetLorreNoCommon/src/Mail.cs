@@ -40,7 +40,7 @@ namespace Net.LorreNo.Common
         /// <returns></returns>
         private static bool Send(string[] mailTo, string subject, string body)
         {            
-            MailMessage mailMessage = new MailMessage();
+            using (MailMessage mailMessage = new MailMessage())
             try
             {
                 mailMessage.From = new MailAddress(Config.Instance.Smtp.MailSender);
@@ -53,11 +53,12 @@ namespace Net.LorreNo.Common
                 mailMessage.Subject = subject;
                 mailMessage.Body = body;                            
                 
-                SmtpClient smtpClient = new SmtpClient(Config.Instance.Smtp.SmtpServer, Config.Instance.Smtp.SmtpPort); ;
+                using (SmtpClient smtpClient = new SmtpClient(Config.Instance.Smtp.SmtpServer, Config.Instance.Smtp.SmtpPort))
+                {
+                    smtpClient.Credentials = new NetworkCredential(Config.Instance.Smtp.SmtpCredential, Config.Instance.Smtp.CredentialPassword);
 
-                smtpClient.Credentials = new NetworkCredential(Config.Instance.Smtp.SmtpCredential, Config.Instance.Smtp.CredentialPassword);
-                
-                smtpClient.Send(mailMessage);
+                    smtpClient.Send(mailMessage);
+                }
             }
             catch (Exception )
             {

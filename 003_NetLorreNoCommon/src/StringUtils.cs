@@ -58,7 +58,7 @@ namespace Net.LorreNo.Common
         {
             foreach (char c in s)
             {
-                if (c > 128)
+                if (c > 127)
                 {
                     return false;
                 }                
@@ -74,7 +74,7 @@ namespace Net.LorreNo.Common
         public static bool IsMatchMailRegex(string mail)
         {
             System.Text.RegularExpressions.Regex reg 
-                = new System.Text.RegularExpressions.Regex(@"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+                = new System.Text.RegularExpressions.Regex(@"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
             return reg.IsMatch(mail);
         }
     }
