@@ -333,6 +333,7 @@ namespace Net.LorreNo.Tests
             string path = FileBiz.CreateFilePath(name + ".log");
             Assert.Equal(DatedPath(name + ".log"), path);
             File.WriteAllText(Config.Instance.DirectoryOfUpload + path, "0123456789");
+            Assert.Equal(0L, FileDA.GetCompanyAllFileSize(ProjectDA.GetCompanyNameByProNo(proNo)));
 
             string fileNo = FileBiz.UploadFile(path, 10, "trace", "text/plain", admin, bugNo).ToString();
             Assert.Equal(bugNo, FileDA.GetBugNo(fileNo));

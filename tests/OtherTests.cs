@@ -66,7 +66,7 @@ namespace Net.LorreNo.Tests
             int proId = Math.Abs(Guid.NewGuid().GetHashCode());
             DateTime start = DateTime.Today.AddDays(10);
             Assert.Equal(1, TaskDA.InsertTask(1, proId, 1, "Design", "plan it", start, start.AddDays(5), 8m, 100m, "Init", 0, user));
-            TaskDA.InsertTask(2, proId, 1, "Build", "make it", start, start.AddDays(9), 16m, 200m, "Running", 0, user);
+            TaskDA.InsertTask(2, proId, 1, "Build", "make it", DateTime.Today.AddDays(-1), start.AddDays(9), 16m, 200m, "Running", 0, user);
             DataTable tasks = TaskDA.GetTasksByPro(proId.ToString()).Tables[0];
             Assert.Equal(new object[] { "Design", "Build" }, Db.Column(tasks, "taskName"));
 

@@ -129,9 +129,10 @@ namespace Net.LorreNo.DataAccess
             {
                 new SqlParameter("@CompanyName",companyName)
             };
-            // SUM returns NULL when the company has no files, and the unbox to long then throws;
-            // it also needs FileSize to be bigint.
-            return (long)DA_Base.ExecuteScalar(sqlStr, para);
+            // SUM returns NULL when the company has no files, which counts as 0; the unbox needs
+            // FileSize to be bigint.
+            object size = DA_Base.ExecuteScalar(sqlStr, para);
+            return size == DBNull.Value ? 0 : (long)size;
         }
         /// <summary>
         /// 删除一个Bug的所有附件，同时删除硬盘上的文件

@@ -139,6 +139,8 @@ namespace Net.LorreNo.DataAccess
 
             DataSet ds = DA_Base.RunReturnDataset(sql,prams);
 
+            if (ds.Tables[0].Rows.Count == 0)
+                return null;
             return ds.Tables[0].Rows[0];
 		}
 

@@ -113,8 +113,8 @@ namespace Net.LorreNo.DataAccess
         public static DataSet GetRunningTasks()
         {
             // Keeps tasks that are neither Closed nor Init and whose planned start is now or
-            // later, compared with the server time; tasks that already started are left out.
-            string sqlstr = "select * from tasks where taskStatus != 'Closed' and taskStatus != 'Init' and planStartTime >= GetDate()";
+            // earlier, compared with the server time; tasks that start later are left out.
+            string sqlstr = "select * from tasks where taskStatus != 'Closed' and taskStatus != 'Init' and planStartTime <= GetDate()";
             return DA_Base.RunReturnDataset(sqlstr);
         }
 

@@ -77,9 +77,9 @@ namespace Net.LorreNo.DataAccess
             {
                 //If no record found, then insert
                 InsertSetting(userName);
-                // If the insert quietly fails and the update still matches nothing, this recursion
-                // does not stop.
-                SetFocusBug(userName, bugNo);
+                // Only when the row now exists, so an insert that quietly fails ends the recursion.
+                if (GetSetting(userName) != null)
+                    SetFocusBug(userName, bugNo);
             }
         }
 
