@@ -28,6 +28,12 @@ namespace Net.LorreNo.Tests
             Assert.Equal(before + 1, UserDA.GetUserCount());
             Assert.Single(Db.Query("select * from MailWaittingSend where MailTo=@p0", name).Rows);
             Assert.Equal(1, MessageDA.GetUnreadAmount(name));
+
+            // Stored salted: the same password is stored unlike itself, and a bare SHA1 from before still verifies.
+            string other = Db.NewUser("secret1");
+            Assert.NotEqual(Db.Query("select UserPass from Users where UserName=@p0", name).Rows[0][0], Db.Query("select UserPass from Users where UserName=@p0", other).Rows[0][0]);
+            Db.Execute("update Users set UserPass=@p0 where UserName=@p1", StringUtils.SHA1("secret1"), other);
+            Assert.True(UserBiz.VerifyUserPassword(other, "secret1"));
         }
 
         [Fact]

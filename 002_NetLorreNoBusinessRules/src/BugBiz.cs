@@ -295,6 +295,22 @@ namespace Net.LorreNo.BusinessRules
                     soryDutyDataRow["GroupName"]);
             }
 
+            if (workload != soryDutyDataRow["Workload"] as int?)
+            {
+                builder.AppendFormat(
+                    "Workload:{0}-->{1} \n",
+                    soryDutyDataRow["Workload"], workload);
+                isChanged = true;
+            }
+
+            if (progressRate != soryDutyDataRow["ProgressRate"] as int?)
+            {
+                builder.AppendFormat(
+                    "Progress:{0}-->{1} \n",
+                    soryDutyDataRow["ProgressRate"], progressRate);
+                isChanged = true;
+            }
+
             int ret = BugDutyDA.UpdateDuty(
                 dutyId, userName, workload, groupName, progressRate);
 

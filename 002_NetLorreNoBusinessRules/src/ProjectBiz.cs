@@ -28,7 +28,8 @@ namespace Net.LorreNo.BusinessRules
             DataTable dt = BugDA.GetAllBugsByPro(proNo);
             foreach (DataRow dr in dt.Rows)
             {
-                BugBiz.DeleteBug((long)dr["BugNo"], out errMsg);
+                if (!BugBiz.DeleteBug((long)dr["BugNo"], out errMsg))
+                    return false;
             }
 
             //删除版本

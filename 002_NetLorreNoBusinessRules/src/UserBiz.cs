@@ -36,11 +36,10 @@ namespace Net.LorreNo.BusinessRules
         /// </summary>
         public static bool VerifyUserPassword(string userName, string userPass)
         {
-            string sha1 = StringUtils.SHA1(userPass);
             DataRow dataRow = UserDA.GetUserByName(userName);
             if (dataRow != null)
             {
-                if (dataRow["UserPass"].ToString() == sha1)
+                if (StringUtils.VerifyPassword(userPass, dataRow["UserPass"].ToString()))
                 {
                     return true;
                 }

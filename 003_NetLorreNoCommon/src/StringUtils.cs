@@ -50,6 +50,37 @@ namespace Net.LorreNo.Common
         }
 
         /// <summary>
+        /// 口令加盐后用PBKDF2散列，存成"盐:散列"(Base64)
+        /// </summary>
+        public static string HashPassword(string password)
+        {
+            byte[] salt = new byte[12];
+            System.Security.Cryptography.RandomNumberGenerator.Create().GetBytes(salt);
+            return System.Convert.ToBase64String(salt) + ":" + DerivePassword(password, salt);
+        }
+
+        /// <summary>
+        /// 口令是否和存下的散列一致；没有盐的旧散列按SHA1比较
+        /// </summary>
+        public static bool VerifyPassword(string password, string stored)
+        {
+            int split = stored.IndexOf(':');
+            if (split < 0)
+                return stored == SHA1(password);
+            byte[] salt = System.Convert.FromBase64String(stored.Substring(0, split));
+            return stored.Substring(split + 1) == DerivePassword(password, salt);
+        }
+
+        private static string DerivePassword(string password, byte[] salt)
+        {
+            using (System.Security.Cryptography.Rfc2898DeriveBytes pbkdf2 = new System.Security.Cryptography.Rfc2898DeriveBytes(
+                password, salt, 10000, System.Security.Cryptography.HashAlgorithmName.SHA256))
+            {
+                return System.Convert.ToBase64String(pbkdf2.GetBytes(20));
+            }
+        }
+
+        /// <summary>
         /// Check One string is Ascii string
         /// </summary>
         /// <param name="s"></param>

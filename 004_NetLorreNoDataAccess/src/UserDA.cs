@@ -193,12 +193,12 @@ namespace Net.LorreNo.DataAccess
         {
             string sql = "update users set userPass = @userPass where userName = @userName";
 
-            string password = StringUtils.SHA1(newPassword);
+            string password = StringUtils.HashPassword(newPassword);
 
             SqlParameter[] prams ={
 
 
-                                      new SqlParameter("@userPass", password), //密码用sha1加密
+                                      new SqlParameter("@userPass", password), //密码加盐散列
                                       new SqlParameter("@userName", userName)
                                   };
 
@@ -236,14 +236,14 @@ namespace Net.LorreNo.DataAccess
         public static int Insert(string userName, string userPass, string trueName, string gender, string duty,
                          string remark, string regIP)
         {
-            string password = StringUtils.SHA1(userPass);
+            string password = StringUtils.HashPassword(userPass);
 
             string sql = "INSERT INTO users (userName,userPass,trueName,Gender,duty,remark,RegIP,regTime ) " +
                          "VALUES (@userName,@userPassword,@trueName,@Gender,@duty,@remark,@RegIP,GetDate()) ";
 
             SqlParameter[] prams = {
                                        new SqlParameter("@userName",userName),
-                                       new SqlParameter("@userPassword", password), //密码用sha1加密
+                                       new SqlParameter("@userPassword", password), //密码加盐散列
                                        new SqlParameter("@trueName", trueName),
                                        new SqlParameter("@Gender", gender),
                                        new SqlParameter("@duty", duty),
