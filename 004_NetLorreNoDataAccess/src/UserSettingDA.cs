@@ -72,12 +72,12 @@ namespace Net.LorreNo.DataAccess
 			};
 
             // No row updated means the user has no setting yet. After inserting, it calls itself
-            // again to apply the value.
+            // again to apply the value, but only when the row now exists.
             if (DA_Base.ExecuteNonQuery(SQL, Parameters) <= 0)
             {
                 //If no record found, then insert
                 InsertSetting(userName);
-                // Only when the row now exists, so an insert that quietly fails ends the recursion.
+                // An insert that quietly fails so ends the recursion.
                 if (GetSetting(userName) != null)
                     SetFocusBug(userName, bugNo);
             }
