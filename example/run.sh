@@ -5,7 +5,7 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
 log=$(mktemp)
-dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll 0 004_NetLorreNoDataAccess/sql/EntBugData.sql > "$log" &
+dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll 0 Net.LorreNo.DataAccess/sql/EntBugData.sql > "$log" &
 server=$!
 trap 'kill $server' EXIT
 for i in $(seq 100); do grep -q listening "$log" && break; sleep 0.2; done

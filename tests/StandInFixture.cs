@@ -19,7 +19,7 @@ namespace Net.LorreNo.Tests
         public StandInFixture()
         {
             server = Process.Start(new ProcessStartInfo("dotnet",
-                string.Format("\"{0}/stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll\" 0 \"{0}/004_NetLorreNoDataAccess/sql/EntBugData.sql\"", Root))
+                string.Format("\"{0}/stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll\" 0 \"{0}/Net.LorreNo.DataAccess/sql/EntBugData.sql\"", Root))
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true
