@@ -265,49 +265,49 @@ namespace Net.LorreNo.BusinessRules
             string updateUser)
         {
             bool isChanged = false;
-            DataRow soryDutyDataRow = BugDutyDA.GetDuty(dutyId);
+            DataRow oldDutyRow = BugDutyDA.GetDuty(dutyId);
             StringBuilder builder = new StringBuilder("Update,");
-            if (userName != soryDutyDataRow["UserName"] as string)
+            if (userName != oldDutyRow["UserName"] as string)
             {
                 builder.AppendFormat(
                     "User:{0}-->{1} \n",
-                    soryDutyDataRow["UserName"], userName);
+                    oldDutyRow["UserName"], userName);
                 isChanged = true;
             }
             else
             {
                 builder.AppendFormat(
                     "User:{0} \n",
-                    soryDutyDataRow["UserName"]);
+                    oldDutyRow["UserName"]);
             }
 
-            if (groupName != soryDutyDataRow["GroupName"] as string)
+            if (groupName != oldDutyRow["GroupName"] as string)
             {
                 builder.AppendFormat(
                     "Group:{0}-->{1} \n",
-                    soryDutyDataRow["GroupName"], groupName);
+                    oldDutyRow["GroupName"], groupName);
                 isChanged = true;
             }
             else
             {
                 builder.AppendFormat(
                     "Group:{0} \n",
-                    soryDutyDataRow["GroupName"]);
+                    oldDutyRow["GroupName"]);
             }
 
-            if (workload != soryDutyDataRow["Workload"] as int?)
+            if (workload != oldDutyRow["Workload"] as int?)
             {
                 builder.AppendFormat(
                     "Workload:{0}-->{1} \n",
-                    soryDutyDataRow["Workload"], workload);
+                    oldDutyRow["Workload"], workload);
                 isChanged = true;
             }
 
-            if (progressRate != soryDutyDataRow["ProgressRate"] as int?)
+            if (progressRate != oldDutyRow["ProgressRate"] as int?)
             {
                 builder.AppendFormat(
                     "Progress:{0}-->{1} \n",
-                    soryDutyDataRow["ProgressRate"], progressRate);
+                    oldDutyRow["ProgressRate"], progressRate);
                 isChanged = true;
             }
 
@@ -317,7 +317,7 @@ namespace Net.LorreNo.BusinessRules
             if (isChanged)
             {
                 BugLogDA.InsertLog(
-                    (long)soryDutyDataRow["BugNo"], "Duty", builder.ToString(), updateUser);
+                    (long)oldDutyRow["BugNo"], "Duty", builder.ToString(), updateUser);
             }
             return ret;
         }
@@ -422,14 +422,14 @@ namespace Net.LorreNo.BusinessRules
         public static string CreateXmlFile(long bugNo)
         {
             DataTable dtLogs = BugLogDA.GetLogs(bugNo);
-            DataTable dtDescription = FileDA.GetFiles(bugNo);
+            DataTable dtFiles = FileDA.GetFiles(bugNo);
             DataRow theBug = BugDA.GetBug(bugNo);
             DataTable dtDuties = BugDutyDA.GetDuties(bugNo);
             DataTable dtLog = BugLogDA.GetLogs(bugNo);
 
             XmlDocument document = new XmlDocument();
-            XmlNode decleNode = document.CreateXmlDeclaration("1.0", "UTF-8", "yes");
-            document.AppendChild(decleNode);
+            XmlNode declarationNode = document.CreateXmlDeclaration("1.0", "UTF-8", "yes");
+            document.AppendChild(declarationNode);
 
             XmlElement bugElement = document.CreateElement("Bug");
             bugElement.SetAttribute("BugNo", bugNo.ToString());
@@ -517,7 +517,7 @@ namespace Net.LorreNo.BusinessRules
 
             XmlElement filesElement = document.CreateElement("Files");
             bugElement.AppendChild(filesElement);
-            foreach (DataRow row in dtDescription.Rows)
+            foreach (DataRow row in dtFiles.Rows)
             {
                 nodeElement = document.CreateElement("File");
                 nodeElement.SetAttribute("Id", row["FileNo"].ToString());

@@ -19,9 +19,9 @@ namespace Net.LorreNo.BusinessRules
             StringBuilder body = new StringBuilder("Bug负责人已改变.\n ");
             body.AppendFormat("详情请看:  https://{1}/BMS/ShowBug.aspx?B={0}", bugNo, Config.Instance.WebHostName);
 
-            Collection<string> mailToss = GetMailTo(bugNo);
+            Collection<string> mailTos = GetMailTo(bugNo);
 
-            return MessageBiz.Notice(mailToss, subject, body.ToString());
+            return MessageBiz.Notice(mailTos, subject, body.ToString());
         }
 
         public static bool AddBugMail(long bugNo)
@@ -45,7 +45,7 @@ namespace Net.LorreNo.BusinessRules
             {
                 if (ProOptionsDA.IsSendToReporter(bean.ProNo))
                 {
-                    string reporterBody = ProOptionsDA.GetSendToReprorterBody(bean.ProNo);
+                    string reporterBody = ProOptionsDA.GetSendToReporterBody(bean.ProNo);
                     if (!string.IsNullOrEmpty(reporterBody))
                     {
                         subject = "感谢您提交的BUG！";
@@ -117,7 +117,7 @@ namespace Net.LorreNo.BusinessRules
         /// </summary>
         private static Collection<string> GetMailTo(long bugNo)
         {
-            Collection<string> mailToss = new Collection<string>();
+            Collection<string> mailTos = new Collection<string>();
             DataTable dt = BugDutyDA.GetDuties(bugNo);
             string userName;
 
@@ -125,9 +125,9 @@ namespace Net.LorreNo.BusinessRules
             {
                 userName = dr["userName"] as string;
 
-                mailToss.Add(userName);
+                mailTos.Add(userName);
             }
-            return mailToss;
+            return mailTos;
         }
 
         public static int SendPasswordToMail(string email, string password)

@@ -59,7 +59,7 @@ namespace Net.LorreNo.BusinessRules
         /// <summary>
         /// 产生新密码
         /// </summary>
-        private static string CreatPassword()
+        private static string CreatePassword()
         {
             byte[] bytes = new byte[4];
             RandomNumberGenerator random = RandomNumberGenerator.Create();
@@ -72,7 +72,7 @@ namespace Net.LorreNo.BusinessRules
         /// </summary>
         public static bool FindPassword(string email)
         {
-            string newPassword = CreatPassword();
+            string newPassword = CreatePassword();
             if (UserBiz.ChangePassword(email, newPassword) == ErrorType.None)
             {
                 MailBiz.SendPasswordToMail(email, newPassword);

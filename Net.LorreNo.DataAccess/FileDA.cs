@@ -163,7 +163,7 @@ namespace Net.LorreNo.DataAccess
             if (DeleteDiskFile(fileNo, out errMsg))
             {
                 // Both records are deleted by FileNo, so every bug link to this file goes with it.
-                DeleteUpdateFileRecord(fileNo);
+                DeleteUploadFileRecord(fileNo);
                 DeleteBugFileRecord(fileNo);
             }
             else
@@ -172,7 +172,7 @@ namespace Net.LorreNo.DataAccess
             }
             return true;
         }
-        private static void DeleteUpdateFileRecord(string fileNo)
+        private static void DeleteUploadFileRecord(string fileNo)
         {
             string sqlStr = "delete FileUpload where FileNo=@FileNo";
             SqlParameter[] para = new SqlParameter[]

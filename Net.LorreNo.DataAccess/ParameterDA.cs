@@ -29,12 +29,12 @@ namespace Net.LorreNo.DataAccess
             return i;
         }
 
-        public static int UpdateMaxVisitor(int maxVistitor)
+        public static int UpdateMaxVisitor(int maxVisitor)
         {
             // Updates only an existing MaxVisitor row and never creates one; a return of 0 means
             // the row is absent.
             string sql = "update Parameters set ParamValue=@ParamValue  where paramType = 'MaxVisitor'";
-            SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("@ParamValue", maxVistitor) };
+            SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("@ParamValue", maxVisitor) };
 
             return DA_Base.ExecuteNonQuery(sql, parameters);
         }
@@ -52,10 +52,10 @@ namespace Net.LorreNo.DataAccess
             return i;
         }
 
-        public static int UpdateAllVisitors(long allVistitors)
+        public static int UpdateAllVisitors(long allVisitors)
         {
             string sql = "update Parameters set ParamValue=@ParamValue  where paramType = 'AllVisitors'";
-            SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("@ParamValue", allVistitors) };
+            SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("@ParamValue", allVisitors) };
 
             return DA_Base.ExecuteNonQuery(sql, parameters);
         }

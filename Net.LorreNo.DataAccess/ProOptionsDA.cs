@@ -184,7 +184,7 @@ namespace Net.LorreNo.DataAccess
         /// </summary>
         /// <param name="proNo"></param>
         /// <returns></returns>
-        public static string GetSendToReprorterBody(string proNo)
+        public static string GetSendToReporterBody(string proNo)
         {
             string SQL = "select AddBugSendMailBody from  ProOptions  where proNo = @proNo";
 

@@ -9,7 +9,7 @@ namespace Net.LorreNo.DataAccess
     /// </summary>
     public class SearchDA
     {
-        public static DataTable GetWhoesSeach(string userName)
+        public static DataTable GetWhoseSearch(string userName)
         {
             // Ordered by ProNo so one user's searches come back grouped by project.
             string sqlStr = "select * from CustomSearch where  UserName=@UserName order by ProNo";

@@ -118,7 +118,7 @@ namespace Net.LorreNo.DataAccess
             return DA_Base.RunReturnDataset(sqlstr);
         }
 
-        public static DataSet GetClosededTasks()
+        public static DataSet GetClosedTasks()
         {
             string sqlstr = "select * from tasks where taskStatus = 'Closed' ";
             return DA_Base.RunReturnDataset(sqlstr);

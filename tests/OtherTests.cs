@@ -50,13 +50,13 @@ namespace Net.LorreNo.Tests
         {
             string user = Db.NewUser(), other = Db.NewUser();
             SearchDA.AddSearch("mine", "Status=NEW", user);
-            DataTable searches = SearchDA.GetWhoesSeach(user);
+            DataTable searches = SearchDA.GetWhoseSearch(user);
             Assert.Equal(new object[] { "Status=NEW" }, Db.Column(searches, "Condition"));
             string searchId = searches.Rows[0]["SearchID"].ToString();
             Assert.True(SearchDA.IsWhoseSearch(user, searchId));
             Assert.False(SearchDA.IsWhoseSearch(other, searchId));
             Assert.Equal(1, SearchDA.DeletetSearch(searchId));
-            Assert.Empty(SearchDA.GetWhoesSeach(user).Rows);
+            Assert.Empty(SearchDA.GetWhoseSearch(user).Rows);
         }
 
         [Fact]
@@ -76,7 +76,7 @@ namespace Net.LorreNo.Tests
             Assert.Contains(build, Db.Column(TaskDA.GetRunningTasks().Tables[0], "taskID"));
             Assert.Equal(1, TaskDA.UpdateTask(1, proId, 1, "Design v2", "plan it", start, start.AddDays(5), 8m, 100m, "Closed", 0, user, design));
             Assert.Equal("Design v2", TaskBiz.GetTaskName(design));
-            Assert.Contains(design, Db.Column(TaskDA.GetClosededTasks().Tables[0], "taskID"));
+            Assert.Contains(design, Db.Column(TaskDA.GetClosedTasks().Tables[0], "taskID"));
             Assert.DoesNotContain(design, Db.Column(TaskDA.GetRunningTasks().Tables[0], "taskID"));
             Assert.Contains(build, Db.Column(TaskDA.GetAllTask().Tables[0], "taskID"));
         }

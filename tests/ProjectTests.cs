@@ -124,7 +124,7 @@ namespace Net.LorreNo.Tests
 
             Assert.Equal(1, ProOptionsDA.UpdateReMailBody(proNo, "Y", "Thanks"));
             Assert.True(ProOptionsDA.IsSendToReporter(proNo));
-            Assert.Equal("Thanks", ProOptionsDA.GetSendToReprorterBody(proNo));
+            Assert.Equal("Thanks", ProOptionsDA.GetSendToReporterBody(proNo));
             Assert.Equal(1, ProOptionsDA.DelProOptions(proNo));
             Assert.False(ProOptionsDA.ExistProOptions(proNo));
         }

@@ -114,11 +114,11 @@ namespace Net.LorreNo.Common.Bean
         /// <summary>
         /// 发现阶段
         /// </summary>
-        private string fetectedPhase;
+        private string detectedPhase;
         /// <summary>
         /// 发现方法
         /// </summary>
-        private string fetectedMethod;
+        private string detectedMethod;
         /// <summary>
         /// 发现问题的版本
         /// </summary>
@@ -135,15 +135,15 @@ namespace Net.LorreNo.Common.Bean
             get { return findInBuild; }
             set { findInBuild = value; }
         }
-        public string FetectedMethod
+        public string DetectedMethod
         {
-            get { return fetectedMethod; }
-            set { fetectedMethod = value; }
+            get { return detectedMethod; }
+            set { detectedMethod = value; }
         }
-        public string FetectedPhase
+        public string DetectedPhase
         {
-            get { return fetectedPhase; }
-            set { fetectedPhase = value; }
+            get { return detectedPhase; }
+            set { detectedPhase = value; }
         }
         public string UseCase
         {
