@@ -205,8 +205,7 @@ namespace Net.LorreNo.BusinessRules
             int total = GetTotalWorkload(bugNo);
             if (total == 0)
                 return 0;
-            int totalWorkload = progressRate / total;
-            return totalWorkload;
+            return progressRate / total;
         }
 
         /// <summary>
@@ -421,7 +420,6 @@ namespace Net.LorreNo.BusinessRules
         /// </summary>
         public static string CreateXmlFile(long bugNo)
         {
-            DataTable dtLogs = BugLogDA.GetLogs(bugNo);
             DataTable dtFiles = FileDA.GetFiles(bugNo);
             DataRow theBug = BugDA.GetBug(bugNo);
             DataTable dtDuties = BugDutyDA.GetDuties(bugNo);

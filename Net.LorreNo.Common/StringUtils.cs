@@ -37,8 +37,7 @@ namespace Net.LorreNo.Common
             StringBuilder sb = new StringBuilder();
             foreach (byte b in Result)
             {
-                int ib = (int)b;
-                string hex = ib.ToString("x");
+                string hex = b.ToString("x");
                 if (hex.Length == 1)
                 {
                     hex = "0" + hex;

@@ -451,8 +451,7 @@ namespace Net.LorreNo.DataAccess
         public static long DeleteBugBase(long bugNo)
         {
             string strDelete = "delete bugs where BugNo=@BugNo";
-            SqlParameter[] sps = new SqlParameter[9];
-            sps[0] = new SqlParameter("@BugNo",bugNo);
+            SqlParameter[] sps = { new SqlParameter("@BugNo",bugNo) };
             return DA_Base.ExecuteNonQuery(strDelete, sps);
         }
 
@@ -661,8 +660,7 @@ namespace Net.LorreNo.DataAccess
             string query = "select count(*) BN ,(str(year(reporttime),4)+str(month(reporttime),2)) YM " +
                 " from bugs where proNo=@proNo group by (str(year(reporttime),4)+str(month(reporttime),2)) order by ym";
             SqlParameter[] p = { new SqlParameter("@proNo", proNo) };
-            DataTable dt = DA_Base.RunReturnDataset(query, p).Tables[0];
-            return dt;
+            return DA_Base.RunReturnDataset(query, p).Tables[0];
         }
     }
 }

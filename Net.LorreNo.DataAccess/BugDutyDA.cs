@@ -66,9 +66,7 @@ namespace Net.LorreNo.DataAccess
 				new SqlParameter( "@bugNo", bugNo)
 			};
 
-            DataSet set = DA_Base.RunReturnDataset(SQL, Parameters);
-
-            return set.Tables[0];
+            return DA_Base.RunReturnDataset(SQL, Parameters).Tables[0];
         }
 
         /// <summary>
@@ -162,8 +160,7 @@ namespace Net.LorreNo.DataAccess
             SqlParameter[] Parameters = new SqlParameter[]{
 				new SqlParameter( "@bugNo", bugNo)
 			};
-            DataSet set = DA_Base.RunReturnDataset(SQL, Parameters);
-            return set;
+            return DA_Base.RunReturnDataset(SQL, Parameters);
         }
 
         /// <summary>
@@ -180,8 +177,7 @@ namespace Net.LorreNo.DataAccess
 				new SqlParameter( "@bugNo", bugNo),
 				 new SqlParameter( "@UserName", userName)
 			};
-            DataSet set = DA_Base.RunReturnDataset(SQL, Parameters);
-            return set.Tables[0];
+            return DA_Base.RunReturnDataset(SQL, Parameters).Tables[0];
         }
 
         /// <summary>
@@ -225,9 +221,7 @@ namespace Net.LorreNo.DataAccess
             SqlParameter[] Parameters = new SqlParameter[]{
 				new SqlParameter( "@paramValue", paramValue)
 			};
-            DataSet set = DA_Base.RunReturnDataset(SQL, Parameters);
-
-            return set;
+            return DA_Base.RunReturnDataset(SQL, Parameters);
         }
 
         #region 缺少责任人处理
@@ -283,8 +277,7 @@ namespace Net.LorreNo.DataAccess
 				   new SqlParameter( "@bugNo", bugNo),
 				  new SqlParameter( "@ProNo", proNo)
 			};
-            DataSet set = DA_Base.RunReturnDataset(SQL, Parameters);
-            return set;
+            return DA_Base.RunReturnDataset(SQL, Parameters);
         }
 
         #endregion
@@ -347,9 +340,7 @@ namespace Net.LorreNo.DataAccess
         {
             string SQL = "update BugDuty set UserName=@UserName, workload = @workload,groupName =@groupName,progressRate =@progressRate where DutyId=@DutyID";
 
-            // The array holds a null entry in first place.
             SqlParameter[] Parameters = new SqlParameter[]{
-				null,
 				new SqlParameter( "@UserName", userName),
 				 new SqlParameter( "@workload", workload),
 				   new SqlParameter( "@groupName", groupName),

@@ -22,13 +22,11 @@ namespace Net.LorreNo.DataAccess
             // LogTime comes from the database clock, so GetLogs orders entries by server time.
             string SQL = "INSERT INTO BugLog (BugNo,LogType, LogBody, LogUser, LogTime) VALUES (@BugNo,@LogType,@LogBody,@LogUser, GetDate()) ";
 
-            // The array ends with a null entry.
             SqlParameter[] Parameters = new SqlParameter[]{
 				 new SqlParameter( "@bugNo", bugNo),
 				new SqlParameter( "@LogType", logType),
 				new SqlParameter( "@LogBody", logBody),
-				new SqlParameter( "@LogUser", userName),
-				null
+				new SqlParameter( "@LogUser", userName)
 			};
             return DA_Base.ExecuteNonQuery(SQL, Parameters);
         }

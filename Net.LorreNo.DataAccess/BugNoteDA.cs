@@ -19,9 +19,7 @@ namespace Net.LorreNo.DataAccess
 				new SqlParameter("@bugNo",bugNo)
 			};
 
-			DataSet ds = DA_Base.RunReturnDataset(sql,parameters);
-		
-		    return ds.Tables[0];
+			return DA_Base.RunReturnDataset(sql,parameters).Tables[0];
 		}
 		#endregion
 
@@ -34,8 +32,7 @@ namespace Net.LorreNo.DataAccess
             SqlParameter[] prams ={
                                       new SqlParameter("@BugNo", bugNo),
                                       new SqlParameter("@noteBody", noteBody),
-                                      new SqlParameter("@userName", userName),
-                                      null
+                                      new SqlParameter("@userName", userName)
                                   };
 
 			return DA_Base.ExecuteNonQuery(sql,prams);

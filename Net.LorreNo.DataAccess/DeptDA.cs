@@ -53,10 +53,9 @@ namespace Net.LorreNo.DataAccess
         {
             string sql = "SELECT deptName FROM depts where deptID =@deptID";
             SqlParameter[] sps ={new SqlParameter("@deptID",deptID)};
-            Object objvalue= DA_Base.ExecuteScalar(sql,sps);
             // The direct cast means any non-string, non-null result throws InvalidCastException,
             // unlike the "as" conversions in the workflow lookups.
-            return (string)objvalue;
+            return (string)DA_Base.ExecuteScalar(sql,sps);
         }
 
         /// <summary>

@@ -37,8 +37,7 @@ namespace Net.LorreNo.DataAccess
 				 new SqlParameter( "@userName", userName)
 			};
 
-            DataSet set = DA_Base.RunReturnDataset(SQL, Parameters);
-            return set.Tables[0];
+            return DA_Base.RunReturnDataset(SQL, Parameters).Tables[0];
         }
 
         /// <summary>
@@ -144,8 +143,7 @@ namespace Net.LorreNo.DataAccess
             SqlParameter[] Parameters = new SqlParameter[]{
 				 new SqlParameter( "@userName", userName)
 			};
-            DataSet set = DA_Base.RunReturnDataset(SQL, Parameters);
-            return set.Tables[0];
+            return DA_Base.RunReturnDataset(SQL, Parameters).Tables[0];
         }
 
         /// <summary>

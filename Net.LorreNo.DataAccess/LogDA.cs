@@ -16,9 +16,8 @@ namespace Net.LorreNo.DataAccess
 				new SqlParameter("@LogType",type),
 				new SqlParameter("@LogBody",body)
 			};
-            int i = DA_Base.ExecuteNonQuery(sqlStr, para);
             // Number of rows inserted, normally 1.
-            return i;
+            return DA_Base.ExecuteNonQuery(sqlStr, para);
         }
     }
 }

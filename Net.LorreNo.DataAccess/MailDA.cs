@@ -15,7 +15,6 @@ namespace Net.LorreNo.DataAccess
             string sqlStr = "Insert into MailWaittingSend (MailTo,Cc,Bcc,Subject,Body,CreateTime) Values (@MailTo,@Cc,@Bcc,@Subject,@Body,GetDate())";
             SqlParameter[] para = new SqlParameter[]
             {
-                null,
                 new SqlParameter("@MailTo",tos),
                 new SqlParameter("@Cc" , cc),
                 new SqlParameter("@Bcc" , bcc),

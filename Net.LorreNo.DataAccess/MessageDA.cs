@@ -22,9 +22,7 @@ namespace Net.LorreNo.DataAccess
             // Counts the same rows GetUnreadMessages lists, without the join to Messages.
             string sql = "SELECT count(*) FROM MsgReceiver where (Readed is null or Readed='False') and (Recycle is null or Recycle='False') and (Deleted='False' or Deleted is null) and Receiver=@Receiver";
             SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("@Receiver", userName) };
-            int amount = (int)DA_Base.ExecuteScalar(sql, parameters);
-
-            return amount;
+            return (int)DA_Base.ExecuteScalar(sql, parameters);
         }
 
         public static DataTable GetReadedMessages(string userName)
@@ -75,9 +73,7 @@ namespace Net.LorreNo.DataAccess
         {
             string sql = "SELECT * FROM MsgReceiver where MessageID=@ID";
             SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("@ID", msgId) };
-            DataSet ds = DA_Base.RunReturnDataset(sql, parameters);
-
-            return ds.Tables[0];
+            return DA_Base.RunReturnDataset(sql, parameters).Tables[0];
         }
 
         public static long Insert(string sender, string title, string body)
@@ -103,9 +99,7 @@ namespace Net.LorreNo.DataAccess
             // messageId.
             string sql = "INSERT INTO MsgReceiver (Receiver,MessageId) VALUES (@Receiver,@MessageId)";
             SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("@Receiver", receiver), new SqlParameter("@MessageId", messageId) };
-            int affect = DA_Base.ExecuteNonQuery(sql, parameters);
-
-            return affect;
+            return DA_Base.ExecuteNonQuery(sql, parameters);
         }
         /// <summary>
         /// 设置收件人看此消息的标志
@@ -115,8 +109,7 @@ namespace Net.LorreNo.DataAccess
             // Readed=1 is stored as a bit the other queries compare against 'True'.
             string sql = "update msgReceiver set Readed=1 where MessageID=@ID and Receiver=@Receiver";
             SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("@ID", id), new SqlParameter("@Receiver", userName) };
-            int affect = DA_Base.ExecuteNonQuery(sql, parameters);
-            return affect;
+            return DA_Base.ExecuteNonQuery(sql, parameters);
         }
 
         public static int SetDeletedFlag(long id, string userName)
@@ -125,9 +118,7 @@ namespace Net.LorreNo.DataAccess
             // still holds it.
             string sql = "update MsgReceiver set Deleted=1 where MessageID=@ID and Receiver=@Receiver";
             SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("@ID", id), new SqlParameter("@Receiver", userName) };
-            int affect = DA_Base.ExecuteNonQuery(sql, parameters);
-
-            return affect;
+            return DA_Base.ExecuteNonQuery(sql, parameters);
         }
         /// <summary>
         /// 将消息从数据库中删除
@@ -152,9 +143,7 @@ namespace Net.LorreNo.DataAccess
             // the message itself can be removed.
             string sql = "select count(*) from MsgReceiver where MessageID=@ID and (Deleted='False' or Deleted is null)";
             SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("@ID", id) };
-            object count = DA_Base.ExecuteScalar(sql, parameters);
-
-            return (int)count;
+            return (int)DA_Base.ExecuteScalar(sql, parameters);
         }
 
         public static int DeleteMsgReceivers(long id)

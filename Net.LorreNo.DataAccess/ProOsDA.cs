@@ -29,11 +29,9 @@ namespace Net.LorreNo.DataAccess
 		public static void AddProOs(string proNo, string osName)
 		{
 			string sql = "insert into ProOs (ProNo,OsName) values (@ProNo ,@OsName)";
-			// The array carries a null third slot besides the two parameters the insert uses.
-			SqlParameter[] parameters = new SqlParameter[3]{ 
+			SqlParameter[] parameters = new SqlParameter[]{ 
 										   new SqlParameter("@proNo",proNo),
-										   new SqlParameter("@OsName",osName),
-										   null};
+										   new SqlParameter("@OsName",osName)};
              DA_Base.ExecuteNonQuery(sql, parameters);
         }
 

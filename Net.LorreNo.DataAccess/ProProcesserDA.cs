@@ -27,8 +27,7 @@ namespace Net.LorreNo.DataAccess
             SqlParameter[] para = new SqlParameter[]
 			{
                 new SqlParameter("@proNo",proNo),
-				new SqlParameter("@Processer",processer),
-                null
+				new SqlParameter("@Processer",processer)
 			};
             DA_Base.ExecuteNonQuery(sqlStr, para);
         }

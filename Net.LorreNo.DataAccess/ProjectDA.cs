@@ -178,8 +178,7 @@ namespace Net.LorreNo.DataAccess
 			                      };
 
 
-			string name = (string)DA_Base.ExecuteScalar(sql,prams);
-			return name;
+			return (string)DA_Base.ExecuteScalar(sql,prams);
 		}
 
         /// <summary>
@@ -194,8 +193,7 @@ namespace Net.LorreNo.DataAccess
                                   };
 
 
-            string name = DA_Base.ExecuteScalar(sql,prams) as string;
-            return name;
+            return DA_Base.ExecuteScalar(sql,prams) as string;
           
         }
 
@@ -213,7 +211,6 @@ namespace Net.LorreNo.DataAccess
                                       new SqlParameter("@proName", proName),                              
                                       new SqlParameter("@Scope", scope),
                                       new SqlParameter("@parentProNo", parentProNo),
-                                      null,
                                       new SqlParameter("@description", description),
                                       new SqlParameter("@updateUser", updateUser)                                                                          
                                   };
@@ -346,9 +343,7 @@ namespace Net.LorreNo.DataAccess
                                       new SqlParameter("@ParentProNo", parentProNo),
                                       new SqlParameter("@description", description),
                                       new SqlParameter("@updateUser", updateUser),                                                                          
-                                      new SqlParameter("@companyName", companyName),
-                                      null,
-                                      null
+                                      new SqlParameter("@companyName", companyName)
                                   };
 
             return DA_Base.ExecuteNonQuery(sql, prams);
@@ -561,7 +556,7 @@ namespace Net.LorreNo.DataAccess
 
         public static int DeleteComponent(int componentNo)
         {
-            string sql = "delete from component where componentNo=@componentNo"; ;
+            string sql = "delete from component where componentNo=@componentNo";
             SqlParameter[] prams ={
                  new SqlParameter("@componentNo",componentNo)
             };
@@ -572,7 +567,7 @@ namespace Net.LorreNo.DataAccess
 
         public static int DeleteAllComponents(string proNo)
         {
-            string sql = "delete from component where ProNo=@ProNo"; ;
+            string sql = "delete from component where ProNo=@ProNo";
             SqlParameter[] prams ={
                  new SqlParameter("@ProNo",proNo)
             };

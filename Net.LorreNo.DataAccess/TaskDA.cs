@@ -34,9 +34,8 @@ namespace Net.LorreNo.DataAccess
             {
                 new SqlParameter("@taskID" , taskID)
             };
-            DataSet ds = DA_Base.RunReturnDataset(sqlStr, parms);
             // Throws when no task has this id, because Rows[0] does not exist.
-            return ds.Tables[0].Rows[0];
+            return DA_Base.RunReturnDataset(sqlStr, parms).Tables[0].Rows[0];
         }
         /// <summary>
         /// taskNo is a plain column value, and the row to update is selected only by the last

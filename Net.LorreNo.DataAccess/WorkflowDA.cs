@@ -28,10 +28,9 @@ namespace Net.LorreNo.DataAccess
         {
             string sql = "select * from Workflow where WorkflowID =@WorkflowID ";
             SqlParameter[] sps = { new SqlParameter("@WorkflowID", workflowID) };
-            DataSet retDs = DA_Base.RunReturnDataset(sql, sps);
             // This takes the first row directly, so a workflowID with no match fails here rather
             // than returning null.
-            return retDs.Tables[0].Rows[0];
+            return DA_Base.RunReturnDataset(sql, sps).Tables[0].Rows[0];
         }
 
         /// <summary>
@@ -111,8 +110,7 @@ namespace Net.LorreNo.DataAccess
         public static string GetNextStatus(int workflowID)
         {
             string sql = "select NextStatus from Workflow where workflowID=@workflowID";
-            SqlParameter[] sps = new SqlParameter[2];
-            sps[0] = new SqlParameter("@workflowID", workflowID);
+            SqlParameter[] sps = { new SqlParameter("@workflowID", workflowID) };
             // The "as" conversion gives null when the value is DBNull or not a string, so callers
             // receive null rather than an exception.
             return DA_Base.ExecuteScalar(sql, sps) as string;
@@ -124,8 +122,7 @@ namespace Net.LorreNo.DataAccess
         public static string GetNextResolution(int workflowID)
         {
             string sql = "select NextResolution from Workflow where workflowID=@workflowID";
-            SqlParameter[] sps = new SqlParameter[2];
-            sps[0] = new SqlParameter("@workflowID", workflowID);
+            SqlParameter[] sps = { new SqlParameter("@workflowID", workflowID) };
             // Like GetNextStatus, the "as" conversion gives null for a DBNull or non-string
             // NextResolution.
             return DA_Base.ExecuteScalar(sql, sps) as string;
