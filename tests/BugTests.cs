@@ -24,7 +24,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J11_ReportABug()
+        public void ReportABug()
         {
             string admin = Db.NewUser(), first = Db.NewUser(), second = Db.NewUser(), reporter = Db.NewUser();
             string proNo = Db.NewProject(admin);
@@ -56,7 +56,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J12_FindAndCountBugs()
+        public void FindAndCountBugs()
         {
             string admin = Db.NewUser(), processer = Db.NewUser();
             string proNo = Db.NewProject(admin);
@@ -94,7 +94,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J13_Statistics()
+        public void Statistics()
         {
             string admin = Db.NewUser(), processer = Db.NewUser();
             string proNo = Db.NewProject(admin);
@@ -121,7 +121,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J14_EditABugWithItsHistory()
+        public void EditABugWithItsHistory()
         {
             string admin = Db.NewUser(), processer = Db.NewUser();
             long bugNo = Db.NewBug(Db.NewProject(admin), admin, "old summary");
@@ -162,7 +162,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J15_Duties()
+        public void Duties()
         {
             string admin = Db.NewUser(), processer = Db.NewUser(), tester = Db.NewUser();
             long bugNo = Db.NewBug(Db.NewProject(admin), admin);
@@ -221,7 +221,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J16_Workflow()
+        public void Workflow()
         {
             string admin = Db.NewUser(), member = Db.NewUser(), outsider = Db.NewUser();
             string proNo = Db.NewProject(admin);
@@ -292,7 +292,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J17_Duplicates()
+        public void Duplicates()
         {
             string admin = Db.NewUser();
             long bugNo = Db.NewBug(Db.NewProject(admin), admin);
@@ -307,7 +307,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J18_Notes()
+        public void Notes()
         {
             string admin = Db.NewUser();
             long bugNo = Db.NewBug(Db.NewProject(admin), admin);
@@ -325,7 +325,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J19_Attachments()
+        public void Attachments()
         {
             string admin = Db.NewUser(), name = Db.Unique("trace");
             string proNo = Db.NewProject(admin);
@@ -361,7 +361,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J20_DeleteABug()
+        public void DeleteABug()
         {
             string admin = Db.NewUser();
             long bugNo = Db.NewBug(Db.NewProject(admin), admin);
@@ -382,7 +382,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J21_ExportABug()
+        public void ExportABug()
         {
             string admin = Db.NewUser();
             long bugNo = Db.NewBug(Db.NewProject(admin), admin, "export me");

@@ -18,7 +18,7 @@ namespace Net.LorreNo.Tests
     public class MessageTests
     {
         [Fact]
-        public void J22_InternalMessages()
+        public void InternalMessages()
         {
             string sender = Db.NewUser(), first = Db.NewUser(), second = Db.NewUser();
             Assert.Equal("nobody@test.example", MessageBiz.Send(sender, first + ";nobody@test.example", "Lost", "body"));
@@ -70,7 +70,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J23_Mail()
+        public void SendMail()
         {
             string to = Db.Unique("m") + "@test.example";
             Assert.Equal(1, MailDA.InsertMail(new Collection<string> { to, "cc@test.example" }, "Queued", "body"));
@@ -152,7 +152,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J24_News()
+        public void News()
         {
             string older = Db.Unique("news"), newer = Db.Unique("news");
             Assert.Equal(1, NewsDA.InsertNews(older));

@@ -11,7 +11,7 @@ namespace Net.LorreNo.Tests
     public class OtherTests
     {
         [Fact]
-        public void J25_Departments()
+        public void Departments()
         {
             string parent = Db.Unique("Dept"), child = Db.Unique("Team");
             Assert.Equal(1, DeptDA.InsertDept(parent, "top", 0));
@@ -30,7 +30,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J26_CompanyPoints()
+        public void CompanyPoints()
         {
             string company = Db.Unique("Co");
             Assert.True(PointDA.CreateCompanyPointRecord(company, 100));
@@ -46,7 +46,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J27_SavedSearches()
+        public void SavedSearches()
         {
             string user = Db.NewUser(), other = Db.NewUser();
             SearchDA.AddSearch("mine", "Status=NEW", user);
@@ -60,7 +60,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J28_Tasks()
+        public void Tasks()
         {
             string user = Db.NewUser();
             int proId = Math.Abs(Guid.NewGuid().GetHashCode());
@@ -82,7 +82,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J30_SiteParametersAndLog()
+        public void SiteParametersAndLog()
         {
             Assert.Equal(1, ParameterDA.UpdateMaxVisitor(1234));
             Assert.Equal(1234, ParameterDA.GetMaxVisitor());

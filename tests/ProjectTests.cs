@@ -10,7 +10,7 @@ namespace Net.LorreNo.Tests
     public class ProjectTests
     {
         [Fact]
-        public void J7_Projects()
+        public void Projects()
         {
             string admin = Db.NewUser();
             string proNo = Db.NewProject(admin);
@@ -65,7 +65,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J8_MembersAndJoining()
+        public void MembersAndJoining()
         {
             string admin = Db.NewUser(), member = Db.NewUser();
             string proNo = Db.NewProject(admin);
@@ -106,7 +106,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J9_ProjectOptions()
+        public void ProjectOptions()
         {
             string proNo = Db.NewProject(Db.NewUser());
             Assert.Null(ProOptionsDA.GetProOptions(proNo));
@@ -155,7 +155,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J10_VersionsComponentsOsAndProcessers()
+        public void VersionsComponentsOsAndProcessers()
         {
             string proNo = Db.NewProject(Db.NewUser());
             ProjectDA.InsertVersion(proNo, "2.0", "2");

@@ -21,7 +21,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J1_SetupAction()
+        public void SetupAction()
         {
             // The host's part, as the example plays it: ConfigData.exe stands in the folder's bin\.
             string folder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + Path.DirectorySeparatorChar;
@@ -40,7 +40,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J2_Configuration()
+        public void Configuration()
         {
             string path = Path.Combine(fixture.Folder, "RoundTrip.xml");
             Config config = new Config();

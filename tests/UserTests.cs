@@ -14,7 +14,7 @@ namespace Net.LorreNo.Tests
     public class UserTests
     {
         [Fact]
-        public void J3_Accounts()
+        public void Accounts()
         {
             string name = Db.Unique("new") + "@test.example", errMsg;
             int before = UserDA.GetUserCount();
@@ -89,7 +89,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J4_Passwords()
+        public void Passwords()
         {
             string user = Db.NewUser("secret1");
             Assert.Equal(ErrorType.None, UserBiz.ChangePassword(user, "secret1", "secret2"));
@@ -107,7 +107,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J5_Groups()
+        public void Groups()
         {
             string user = Db.NewUser(), group = Db.Unique("G"), renamed = Db.Unique("R");
             Assert.Equal(1, GroupDA.AddGroup(group, "General", "first"));
@@ -129,7 +129,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J6_Permissions()
+        public void Permissions()
         {
             string user = Db.NewUser(), group = Db.Unique("G"), proGroup = Db.Unique("PG");
             GroupDA.AddGroup(group, "General", "");
@@ -151,7 +151,7 @@ namespace Net.LorreNo.Tests
         }
 
         [Fact]
-        public void J29_UserSettings()
+        public void UserSettings()
         {
             string user = Db.NewUser();
             Assert.Null(UserSettingDA.GetFocusBug(user));
