@@ -166,8 +166,7 @@ namespace Net.LorreNo.Common
             try
             {
                 reader.XmlResolver = null;
-                Config c = (Config)serializer.Deserialize(reader);
-                return c;
+                return (Config)serializer.Deserialize(reader);
             }
             finally
             {

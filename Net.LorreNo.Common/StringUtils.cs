@@ -12,8 +12,7 @@ namespace Net.LorreNo.Common
         /// <returns></returns>
         public static bool HaveBlankChar(string s)
         {
-            char[] astr = s.ToCharArray();
-            foreach (char c in astr)
+            foreach (char c in s)
             {
                 if (c == ' ')
                     return true;
@@ -27,8 +26,7 @@ namespace Net.LorreNo.Common
             int index = 0;
             foreach (char c in Ori_string)
             {
-                byte b = (byte)c;
-                data[index] = b;
+                data[index] = (byte)c;
                 index++;
             }
 

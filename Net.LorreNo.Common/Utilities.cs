@@ -13,10 +13,6 @@ namespace Net.LorreNo.Common
         /// <returns></returns>
         public static bool CheckDatabaseConnection(string connectionString)
         {
-            //解析传入的字符串到数据库的连接字符串
-            SqlConnectionStringBuilder builder
-                = new SqlConnectionStringBuilder(connectionString);
-
             using (SqlConnection con = new SqlConnection(connectionString))
             {
                 try
