@@ -49,7 +49,9 @@ namespace Net.LorreNo.Common.Bean
         /// <summary>
         /// 报告者
         /// </summary>
-        private string reporter;         /// <summary>
+        private string reporter;
+
+        /// <summary>
         /// 描述
         /// </summary>
         private string description;
