@@ -85,8 +85,8 @@ namespace Net.LorreNo.DataAccess
 			};
 
             // count(*) always yields one int row, so the cast does not see null.
-            int duty = (int)DA_Base.ExecuteScalar(SQL, Parameters);
-            if (duty == 0)
+            int count = (int)DA_Base.ExecuteScalar(SQL, Parameters);
+            if (count == 0)
             {
                 return false;
             }
@@ -110,8 +110,8 @@ namespace Net.LorreNo.DataAccess
 				new SqlParameter( "@bugNo", bugNo)
 			};
 
-            int duty = (int)DA_Base.ExecuteScalar(SQL, Parameters);
-            if (duty == 0)
+            int count = (int)DA_Base.ExecuteScalar(SQL, Parameters);
+            if (count == 0)
             {
                 return false;
             }
@@ -135,8 +135,8 @@ namespace Net.LorreNo.DataAccess
 				new SqlParameter( "@bugNo", bugNo)
 			};
 
-            int duty = (int)DA_Base.ExecuteScalar(SQL, Parameters);
-            if (duty == 0)
+            int count = (int)DA_Base.ExecuteScalar(SQL, Parameters);
+            if (count == 0)
             {
                 return false;
             }

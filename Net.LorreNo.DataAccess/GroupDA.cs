@@ -196,9 +196,8 @@ namespace Net.LorreNo.DataAccess
             SqlParameter[] Parameters = new SqlParameter[]{
 				 new SqlParameter( "@groupName", groupName)
 			};
-            DataSet set = DA_Base.RunReturnDataset(SQL, Parameters);
             // Rows[0] throws when no group has this name.
-            return set.Tables[0].Rows[0];
+            return DA_Base.RunReturnDataset(SQL, Parameters).Tables[0].Rows[0];
         }
 
         /// <summary>
