@@ -79,9 +79,9 @@ namespace LorreNoSetupAction
 		}
 		private void WriteRegistryKey()
 		{
-			RegistryKey software = Registry.LocalMachine;
-			RegistryKey registryKey = software.OpenSubKey("SOFTWARE", true);
-			RegistryKey targetLocation = registryKey.CreateSubKey(@"Zalrotor\"+"G35-LOAD-GUI");
+			RegistryKey localMachine = Registry.LocalMachine;
+			RegistryKey software = localMachine.OpenSubKey("SOFTWARE", true);
+			RegistryKey targetLocation = software.CreateSubKey(@"Zalrotor\"+"G35-LOAD-GUI");
 			// dir is set only by Install, so it is null unless Install has already run.
 			targetLocation.SetValue("RootPath", dir);
 		}
